@@ -243,6 +243,12 @@ namespace ProcessGoWithDrag
             };
             ErjifenleiMenuItem.Click += ErjifenleiMenuItem_Click;
 
+            var editMenuItem = new MenuItem
+            {
+                Header = "编辑"
+            };
+            editMenuItem.Click += EditMenuItem_Click;
+
             var showInExplorerMenuItem = new MenuItem();
             // The Explorer item only gets a header and handler, and is only added to the menu,
             // when class_id is not 2.
@@ -336,6 +342,12 @@ namespace ProcessGoWithDrag
             contextMenu.Items.Add(openMenuItem);
             contextMenu.Items.Add(new Separator());
             contextMenu.Items.Add(ErjifenleiMenuItem);
+            // Only a website tile can be edited in Websitedit.
+            if (class_id == 2)
+            {
+                contextMenu.Items.Add(new Separator());
+                contextMenu.Items.Add(editMenuItem);
+            }
             if (class_id != 2)
             {
                 contextMenu.Items.Add(new Separator());
@@ -692,7 +704,17 @@ namespace ProcessGoWithDrag
         {
             int erjid, erjiclassid, idgong;
             var window = new Erjifenlei(erjiclassid = this.dclass_id, erjid = dclasstwo_id,idgong = did);
+            // The row has moved to another group, so the main window reloads its tiles.
+            window.DataAdded += (s, e) => mainWindow.LoadItems();
             window.ShowDialog();
+        }
+
+        private void EditMenuItem_Click(object sender, RoutedEventArgs e)
+        {
+            var window = new Websitedit(did);
+            window.DataUpdated += (s, args) => mainWindow.LoadItems();
+            window.ShowDialog();
+            e.Handled = true;
         }
 
         private void DeleteMenuItem_Click(object sender, RoutedEventArgs e)

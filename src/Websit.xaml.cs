@@ -5,7 +5,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using Microsoft.Win32;
-using Ookii.Dialogs.Wpf;
 using System.Windows.Markup;
 using System.Windows.Shell;
 using System.Windows.Interop;

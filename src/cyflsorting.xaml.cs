@@ -39,6 +39,8 @@ namespace ProcessGoWithDrag
             Cclass_id = class_id;
             _connection = new SQLiteConnection("Data Source=data.db;Version=3;");
             InitializeComponent();
+            // Renumbers to 1..N first, so the sortids the grid shows are the ones every move reads.
+            sorting();
             //查找出含特定类别的SQL
             string sqlerji = "SELECT * FROM classtwo where class_id=@class_id order by sortid asc";
             SQLiteCommand command = new SQLiteCommand(sqlerji, _connection);
@@ -193,8 +195,8 @@ namespace ProcessGoWithDrag
             sorting();
             //获取数据表格的信息
             DataGridTemplateColumn col = datagridcyflsorting.Columns[0] as DataGridTemplateColumn;
-            // sorting() has already renumbered the database, but the grid still shows the old
-            // sortid until updatemainwindow runs, so the cell value may be stale.
+            // sorting() renumbers the database to 1..N, which the grid already shows: the window
+            // renumbered when it opened and reloads after every change.
             FrameworkElement objelement = col.GetCellContent
                 (datagridcyflsorting.Items[datagridcyflsorting.SelectedIndex]);
             TextBox idtext = col.CellTemplate.FindName("textboxid", objelement) as TextBox;

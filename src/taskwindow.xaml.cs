@@ -14,6 +14,7 @@ namespace ProcessGoWithDrag
         {
             InitializeComponent();
             ViewModel = new TaskViewModel();
+            DataContext = ViewModel;
         }
 
         /// <summary>

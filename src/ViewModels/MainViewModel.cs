@@ -102,7 +102,10 @@ namespace ProcessGoWithDrag.ViewModels
         {
             _timer.Stop();
             IsRunning = false;
-            _remainingTime = TimeSpan.FromMinutes(_isWorkSession ? _settings.WorkDuration : _settings.ShortBreakDuration);
+            _remainingTime = TimeSpan.FromMinutes(_isWorkSession ? _settings.WorkDuration :
+                (_completedPomodoros % _settings.PomodorosBeforeLongBreak == 0 ?
+                    _settings.LongBreakDuration :
+                    _settings.ShortBreakDuration));
             UpdateDisplay();
             StatusText = "准备开始";
             SessionInfo = $"已完成番茄钟: {_completedPomodoros}";
@@ -140,9 +143,8 @@ namespace ProcessGoWithDrag.ViewModels
 
         private void UpdateDisplay()
         {
-            // Only the Minutes and Seconds parts are shown, so a 75-minute session displays as
-            // 15:00.
-            TimerText = $"{_remainingTime.Minutes:D2}:{_remainingTime.Seconds:D2}";
+            // Whole minutes are shown, so a 75-minute session displays as 75:00.
+            TimerText = $"{(int)_remainingTime.TotalMinutes:D2}:{_remainingTime.Seconds:D2}";
             SessionInfo = $"已完成番茄钟: {_completedPomodoros}";
         }
 
