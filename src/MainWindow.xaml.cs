@@ -175,6 +175,11 @@ namespace ProcessGoWithDrag
                 Point slot = GetSlot(i);
                 items[i].SetPosition(slot.X, slot.Y);
             }
+            UpdateCanvasHeight();
+        }
+
+        private void UpdateCanvasHeight()
+        {
             int columns = GetColumns();
             MainCanvas.Height = (items.Count + columns - 1) / columns * itemHeight;
         }
@@ -246,6 +251,7 @@ namespace ProcessGoWithDrag
             MainCanvas.Children.Remove(item);
             MainCanvas.Children.Remove(item.IndexIndicator);
             items.Remove(item);
+            UpdateCanvasHeight();
             ApplyOrder();
             StatusText.Text = $"已删除: {item.DisplayName}";
         }
@@ -277,8 +283,6 @@ namespace ProcessGoWithDrag
             var moving = items.ToList();
             var starts = moving.Select(item => new Point(Canvas.GetLeft(item), Canvas.GetTop(item))).ToList();
             var ends = Enumerable.Range(0, moving.Count).Select(GetSlot).ToList();
-            int columns = GetColumns();
-            MainCanvas.Height = (moving.Count + columns - 1) / columns * itemHeight;
             IsAnimating = true;
             DateTime begin = DateTime.Now;
             var timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(15) };
