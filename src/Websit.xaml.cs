@@ -84,9 +84,9 @@ namespace ProcessGoWithDrag
             else
             {
                 MessageBox.Show("网址和网站名称不能为空！");
+                // 窗口留着，让用户改正后再添加
+                return;
             }
-            // Listeners are notified and the dialog closes with DialogResult true after either
-            // branch, including when validation failed.
             OnDataAdded(); // 触发事件
             DialogResult = true;
             this.Close();

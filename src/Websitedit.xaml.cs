@@ -95,9 +95,9 @@ namespace ProcessGoWithDrag
             else
             {
                 MessageBox.Show("网址和名称不能为空！");
+                // 窗口留着，让用户改正后再保存
+                return;
             }
-            // DataUpdated fires and the window closes with DialogResult true after either branch,
-            // even when nothing was written.
             OnDataUpdated(); // 触发事件
             DialogResult = true;
             this.Close();

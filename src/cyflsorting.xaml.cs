@@ -83,6 +83,8 @@ namespace ProcessGoWithDrag
         //编辑事件
         private void Bianji_Click(object sender, RoutedEventArgs e)
         {
+            // 没有选中行时不做任何事
+            if (datagridcyflsorting.SelectedIndex < 0) return;
             string sql = "UPDATE classtwo SET name = @name  WHERE id = @id";
             // 打开数据库连接
             _connection.Open();
@@ -92,8 +94,7 @@ namespace ProcessGoWithDrag
 
                 // 获取当前选中行
                 DataGridTemplateColumn col = datagridcyflsorting.Columns[0] as DataGridTemplateColumn;
-                // Reads the id from the rendered cell of the selected row; with no selection
-                // SelectedIndex is -1 and the indexer throws.
+                // Reads the id from the rendered cell of the selected row.
                 FrameworkElement objelement = col.GetCellContent
                 (datagridcyflsorting.Items[datagridcyflsorting.SelectedIndex]);
                 // 获取 TextBox 控件
@@ -128,6 +129,8 @@ namespace ProcessGoWithDrag
         //删除类别
         private void Shangchu_Click(object sender, RoutedEventArgs e)
         {
+            // 没有选中行时不做任何事
+            if (datagridcyflsorting.SelectedIndex < 0) return;
             //定义删除的sql语句：根据id删除数据
             string deletesql = "DELETE FROM classtwo WHERE id = @id";
             //按照排序重定义id再根据id删除数据
@@ -191,6 +194,8 @@ namespace ProcessGoWithDrag
         //排序上升
         private void Paixuxinagshang_Click(object sender, RoutedEventArgs e)
         {
+            // 没有选中行时不做任何事
+            if (datagridcyflsorting.SelectedIndex < 0) return;
             //执行是先进行刷新编号后在上升
             sorting();
             //获取数据表格的信息
@@ -232,6 +237,8 @@ namespace ProcessGoWithDrag
         //排序下降
         private void Paixuxinagxia_Click(object sender, RoutedEventArgs e)
         {
+            // 没有选中行时不做任何事
+            if (datagridcyflsorting.SelectedIndex < 0) return;
             sorting();
             //获取数据表格的信息
             DataGridTemplateColumn col = datagridcyflsorting.Columns[0] as DataGridTemplateColumn;

@@ -107,8 +107,6 @@ namespace ProcessGoWithDrag
                 // 关闭数据库连接
                 _connection.Close();
             }
-            // 打开数据库连接
-            _connection.Open();
             // 触发 DataAdded 事件
             OnDataAdded();
             DialogResult = true;

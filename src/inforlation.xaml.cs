@@ -2,6 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Security.Policy;
+using System.Security.Cryptography;
+using System.Text;
 using System.Data.SQLite;
 
 namespace ProcessGoWithDrag
@@ -26,7 +28,7 @@ namespace ProcessGoWithDrag
                 while (reader.Read())
                 {
                     usernametext.Text = reader["username"].ToString();
-                    pwdtext.Text = reader["pwd"].ToString();
+                    pwdtext.Text = UnprotectPwd(reader["pwd"].ToString());
                     notestext.Text =reader["notes"].ToString();
                 }
             }
@@ -42,7 +44,7 @@ namespace ProcessGoWithDrag
             {
                 _connection.Open();
                 cmdUser.Parameters.AddWithValue("@username", usernametext.Text);
-                cmdUser.Parameters.AddWithValue("@pwd", pwdtext.Text);
+                cmdUser.Parameters.AddWithValue("@pwd", ProtectPwd(pwdtext.Text));
                 cmdUser.Parameters.AddWithValue("@notes", notestext.Text);
                 cmdUser.Parameters.AddWithValue("@id", iid);
                 int phraserCount = cmdUser.ExecuteNonQuery();
@@ -52,9 +54,26 @@ namespace ProcessGoWithDrag
                     MessageBox.Show("更新失败！");
                 _connection.Close();
             }
-            _connection.Open();
             DialogResult = true;
             Close();
+        }
+
+        // 密码用 Windows 数据保护（DPAPI，当前用户）加密后以 Base64 存入 data.db
+        private static string ProtectPwd(string pwd)
+        {
+            return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(pwd), null, DataProtectionScope.CurrentUser));
+        }
+        // 解不开的是以前存下的明文，原样显示，下次保存时加密
+        private static string UnprotectPwd(string stored)
+        {
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(stored), null, DataProtectionScope.CurrentUser));
+            }
+            catch (Exception ex) when (ex is FormatException || ex is CryptographicException)
+            {
+                return stored;
+            }
         }
 
         private void Closebutton_Click(object sender, RoutedEventArgs e)

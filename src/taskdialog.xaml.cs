@@ -192,6 +192,8 @@ namespace ProcessGoWithDrag
             }
             catch (Exception ex)
             {
+                // 出错时也关上连接，否则再点保存时 Open 会失败
+                _connection.Close();
                 MessageBox.Show("保存任务时发生错误: " + ex.Message, "错误",
                     MessageBoxButton.OK, MessageBoxImage.Error);
             }

@@ -24,7 +24,7 @@ namespace ProcessGoWithDrag.ViewModels
 
         /// <summary>
         /// Tasks is set before loading, so a missing or unreadable file leaves an empty list rather
-        /// than null.
+        /// than null; an unreadable file is copied to tasks.xml.bak first.
         /// </summary>
         public TaskViewModel()
         {
@@ -143,8 +143,8 @@ namespace ProcessGoWithDrag.ViewModels
         }
 
         /// <summary>
-        /// Rewrites the entire file with the current list after every change. Any failure is
-        /// swallowed, so what is on disk can lag behind the list in memory.
+        /// Rewrites the entire file with the current list after every change. A failure is shown to
+        /// the user, since what is on disk then lags behind the list in memory.
         /// </summary>
         private void SaveTasks()
         {
@@ -163,10 +163,19 @@ namespace ProcessGoWithDrag.ViewModels
                     serializer.Serialize(writer, Tasks);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                // Handle save error silently
+                ShowSaveError(ex.Message);
             }
+        }
+
+        /// <summary>
+        /// A method of its own, so that SaveTasks needs the WPF assemblies only when a save fails.
+        /// </summary>
+        private static void ShowSaveError(string message)
+        {
+            System.Windows.MessageBox.Show("保存任务失败：" + message, "错误",
+                System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
         }
 
         private void LoadTasks()
@@ -188,7 +197,10 @@ namespace ProcessGoWithDrag.ViewModels
             }
             catch
             {
-                // Handle load error silently
+                // Keeps a copy of the unreadable file as tasks.xml.bak, so the next save does not
+                // destroy the tasks in it. Where even the copy fails, the list just stays empty.
+                try { File.Copy(GetTasksPath(), GetTasksPath() + ".bak", true); }
+                catch { }
             }
         }
 

@@ -38,6 +38,21 @@ namespace ProcessGoWithDrag.Tests
         }
 
         [Fact]
+        public void UnreadableTaskFile_IsKeptWhenTheNextSaveWritesTheList()
+        {
+            string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "PomodoroTimer", "tasks.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, "<ArrayOfTaskItem><TaskItem><Title>旧任务");
+
+            var list = new TaskViewModel { NewTaskTitle = "新任务" };
+            Assert.Empty(list.Tasks);
+            list.AddTaskCommand.Execute(null);
+
+            Assert.Equal("<ArrayOfTaskItem><TaskItem><Title>旧任务", File.ReadAllText(path + ".bak"));
+            Assert.Equal("新任务", Assert.Single(new TaskViewModel().Tasks).Title);
+        }
+
+        [Fact]
         public void BlankTitle_CannotBeAdded()
         {
             var list = new TaskViewModel { NewTaskTitle = "   " };
