@@ -124,7 +124,7 @@ namespace ProcessGoWithDrag
             }
             // 关闭数据库连接
             _connection.Close();
-            updatemainwindow();
+            updatedatagrid();
         }
         //删除类别
         private void Shangchu_Click(object sender, RoutedEventArgs e)
@@ -189,7 +189,7 @@ namespace ProcessGoWithDrag
 
             // 关闭数据库连接
             _connection.Close();
-            updatemainwindow();
+            updatedatagrid();
         }
         //排序上升
         private void Paixuxinagshang_Click(object sender, RoutedEventArgs e)
@@ -232,7 +232,7 @@ namespace ProcessGoWithDrag
             }
             // 关闭数据库连接
             _connection.Close();
-            updatemainwindow();
+            updatedatagrid();
         }
         //排序下降
         private void Paixuxinagxia_Click(object sender, RoutedEventArgs e)
@@ -273,7 +273,7 @@ namespace ProcessGoWithDrag
             }
             // 关闭数据库连接
             _connection.Close();
-            updatemainwindow();
+            updatedatagrid();
         }
         //排序
         private void sorting()
@@ -317,7 +317,7 @@ namespace ProcessGoWithDrag
         /// Reloads the grid from the database after each change so the shown sortids match the
         /// stored ones.
         /// </summary>
-        private void updatemainwindow()
+        private void updatedatagrid()
         {
             //查找数据
             //查找出含特定类别的SQL

@@ -47,8 +47,8 @@ namespace ProcessGoWithDrag
                 cmdUser.Parameters.AddWithValue("@pwd", ProtectPwd(pwdtext.Text));
                 cmdUser.Parameters.AddWithValue("@notes", notestext.Text);
                 cmdUser.Parameters.AddWithValue("@id", iid);
-                int phraserCount = cmdUser.ExecuteNonQuery();
-                if (phraserCount == 1)
+                int rowsAffected = cmdUser.ExecuteNonQuery();
+                if (rowsAffected == 1)
                     MessageBox.Show("更新成功！");
                 else
                     MessageBox.Show("更新失败！");

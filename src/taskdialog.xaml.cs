@@ -170,8 +170,8 @@ namespace ProcessGoWithDrag
                         cmd.Parameters.AddWithValue("@priority", _task.Priority);
                         cmd.Parameters.AddWithValue("@classname", _task.ProjectName);
                         cmd.Parameters.AddWithValue("@classcolor", _task.ProjectColor);
-                        int phraserCount = cmd.ExecuteNonQuery();
-                        if (phraserCount == 1)
+                        int rowsAffected = cmd.ExecuteNonQuery();
+                        if (rowsAffected == 1)
                         {
                             SQLiteCommand cmdGetDictData = new SQLiteCommand("SELECT * FROM workplan order by id desc limit 1", _connection);
                             using (SQLiteDataReader reader = cmdGetDictData.ExecuteReader())
