@@ -173,7 +173,7 @@ namespace ProcessGoWithDrag
                 blue = Convert.ToByte(hexString.Substring(6, 2), 16);
 
 
-                tubiao_button.Background = new SolidColorBrush(Color.FromArgb(alpha, red, green, blue)); ;
+                tubiao_button.Background = new SolidColorBrush(Color.FromArgb(alpha, red, green, blue));
             }
 
             // 设置文字颜色（可选，让文字更清晰）
@@ -392,7 +392,7 @@ namespace ProcessGoWithDrag
                 // the same id.
                 command.Parameters.AddWithValue("@id", int.Parse(editBox.Tag.ToString()));
                 command.Parameters.AddWithValue("@name", nameText.Text);
-                int rowsAffected = command.ExecuteNonQuery();
+                command.ExecuteNonQuery();
             }
             _connection.Close();
         }
@@ -630,17 +630,13 @@ namespace ProcessGoWithDrag
                 else
                 {
                     // 使用更安全的方式执行程序
-                    ProcessStartInfo startInfo = new ProcessStartInfo();
-                    startInfo.FileName = FilePath;
-                    startInfo.WorkingDirectory = Path.GetDirectoryName(FilePath);
-
                     // UseShellExecute lets non-executable files open in their associated program.
                     // The working directory is the folder that contains the file.
                     Process.Start(new ProcessStartInfo
                     {
-                        FileName = startInfo.FileName,
+                        FileName = FilePath,
                         UseShellExecute = true,
-                        WorkingDirectory = Path.GetDirectoryName(startInfo.FileName)
+                        WorkingDirectory = Path.GetDirectoryName(FilePath)
                     });
                 }
             }
@@ -696,14 +692,12 @@ namespace ProcessGoWithDrag
         }
         private void showinforlationg()
         {
-            int erjiclassid;
-            var window = new Inforlation(erjiclassid = did);
+            var window = new Inforlation(did);
             window.ShowDialog();
         }
         private void ShowErjifenlei()
         {
-            int erjid, erjiclassid, idgong;
-            var window = new Erjifenlei(erjiclassid = this.dclass_id, erjid = dclasstwo_id,idgong = did);
+            var window = new Erjifenlei(dclass_id, dclasstwo_id, did);
             // The row has moved to another group, so the main window reloads its tiles.
             window.DataAdded += (s, e) => mainWindow.LoadItems();
             window.ShowDialog();

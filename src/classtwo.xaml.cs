@@ -35,8 +35,8 @@ namespace ProcessGoWithDrag
                 // New subcategories start with sortid 0; the sorting window renumbers them 1..N
                 // before any move, so a new row sorts first until then.
                 cmd.Parameters.AddWithValue("@sortid", 0);
-                // 执行 SQL 命令，并返回受影响的行数
-                int rowsAffected = cmd.ExecuteNonQuery();
+                // 执行 SQL 命令
+                cmd.ExecuteNonQuery();
             }
             _connection.Close();
             // Subscribers are notified only after the insert and Close of the connection, so a

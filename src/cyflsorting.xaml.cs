@@ -69,7 +69,6 @@ namespace ProcessGoWithDrag
             _connection.Close();
             // 设置 datagridcyflsorting 的数据源为 userlist
             datagridcyflsorting.ItemsSource = userlist;
-            InitializeComponent();
         }
         //实现一个方法，该方法会在需要通知外部其他对象时被调用。它会检查是否有任何其他对象订阅了该事件，如果有，则调用订阅者的处理方法
         protected virtual void OnDataAdded()
@@ -306,8 +305,8 @@ namespace ProcessGoWithDrag
                     // 设置值
                     cmd.Parameters.AddWithValue("@sortid", i + 1);
                     cmd.Parameters.AddWithValue("@id", pri[i]);
-                    // 执行 SQL 命令，并返回受影响的行数
-                    var rowsAffected = cmd.ExecuteNonQuery().ToString();
+                    // 执行 SQL 命令
+                    cmd.ExecuteNonQuery();
                 }
             }
             // 关闭数据库连接

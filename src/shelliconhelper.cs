@@ -63,8 +63,8 @@ namespace ProcessGoWithDrag
 
             uint attributes = isDirectory ? 0x10u : 0x0u; // FILE_ATTRIBUTE_DIRECTORY
 
-            IntPtr hIcon = SHGetFileInfo(path, attributes, ref shfi,
-                                         (uint)Marshal.SizeOf(shfi), flag);
+            SHGetFileInfo(path, attributes, ref shfi,
+                          (uint)Marshal.SizeOf(shfi), flag);
 
             // 检查图标句柄是否有效
             if (shfi.hIcon != IntPtr.Zero)

@@ -154,7 +154,7 @@ namespace ProcessGoWithDrag
                         cmdUser.Parameters.AddWithValue("@classname", _task.ProjectName);
                         cmdUser.Parameters.AddWithValue("@classcolor", _task.ProjectColor);
                         cmdUser.Parameters.AddWithValue("@id", Tid);
-                        int phraserCount = cmdUser.ExecuteNonQuery();
+                        cmdUser.ExecuteNonQuery();
                     }
                 }
                 else
