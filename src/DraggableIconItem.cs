@@ -110,7 +110,7 @@ namespace ProcessGoWithDrag
                 Background = Brushes.Transparent  // 设置StackPanel背景为透明
             };
 
-            // 图标 - 修复为可自适应大小
+            // 图标 - 可自适应大小
             var image = new Image
             {
                 Width = iconSize,
@@ -303,7 +303,7 @@ namespace ProcessGoWithDrag
                     // The flag tells the LostFocus handler that Enter or Escape already finished
                     // the edit, so it does not run FinishTubiaoRenaming a second time. By then the
                     // edit box is no longer in the panel.
-                    bool _isEnterPressed = false; // 新增标志
+                    bool _isEnterPressed = false;
 
                     // 处理回车和失焦
                     editBox.KeyDown += (s2, e2) =>
